@@ -1,0 +1,148 @@
+using System.Windows.Input;
+using uFdiDtm.DeviceUI.ViewModel;
+using uFdiDtm.DeviceUI.Model;
+using System.Windows.Threading;
+using uDTM.Common;
+using System;
+
+namespace PrideRen.Ui.ViewModel.Commands
+{
+    /// <summary>
+    /// Enabled only while the active edit context has pending changes. Executing it discards those
+    /// changes asynchronously.
+    /// </summary>
+    internal class RevertCommand : ICommand, IDisposable
+    {
+        private EditContextManager deviceUiHostViewModel;
+
+        private Dispatcher dispatcher;
+
+        private EditContext _activeEditContext;
+
+        private ILogger _Log;
+
+        public RevertCommand(Dispatcher dispatcher, EditContextManager deviceUiHostViewModel,ILogger _Log)
+        {
+            this.deviceUiHostViewModel = deviceUiHostViewModel;
+            // The manager must not be null. CanExecute stays false until it reports an active
+            // context.
+            this.deviceUiHostViewModel.ActiveEditContextChanged += ActiveEditContextChanged;
+            this.dispatcher = dispatcher;
+            this._Log = _Log;
+        }
+
+        private void ActiveEditContextChanged(EditContext oldContext, EditContext newContext)
+        {
+            _Log.Info("RevertCommand (+) ActiveEditContextChanged");
+            if (oldContext != null)
+            {
+                oldContext.Changed -= EditContextChanged;
+            }
+            if (newContext != null)
+            {
+                newContext.Changed += EditContextChanged;
+            }
+
+            _activeEditContext = newContext;
+            RaiseCanExecuteChanged();
+            _Log.Info("RevertCommand (-) ActiveEditContextChanged");
+        }
+
+        private void EditContextChanged()
+        {
+            RaiseCanExecuteChanged();
+        }
+
+        private void RaiseCanExecuteChanged()
+        {
+            if (CanExecuteChanged != null)
+            {
+                // Invoke blocks the caller until the UI thread has raised the event. The inner
+                // check covers handlers removed before the delegate runs.
+                dispatcher.Invoke(new Action(() =>
+                {
+                    if (CanExecuteChanged != null)
+                    {
+                        CanExecuteChanged(this, new EventArgs());
+                    }
+                }));
+            }
+        }
+
+        public event EventHandler CanExecuteChanged;
+
+        public bool CanExecute(object parameter)
+        {
+            return (_activeEditContext != null && _activeEditContext.HasChanges);
+        }
+
+
+        public void Execute(object parameter)
+        {
+            _Log.Info("RevertCommand (+) Execute");
+            if (_activeEditContext == null)
+            {
+                _Log.Error("RevertCommand::Execute:not able to load editContext manager.EditContextManager is null");
+                return;
+            }
+            // The progress view is switched off again either in the revert callback's finally or
+            // in the outer catch when BeginRevert throws.
+            _activeEditContext.DeviceUiHostViewModel.IsShowProgressView = true;
+            try
+            {
+                _activeEditContext.BeginRevert((asyncResult) =>
+                {
+                    try
+                    {
+                        _activeEditContext.EndRevert(asyncResult);
+                    }
+                    catch (Exception ex)
+                    {
+                        _Log.Exception("RevertCommand::Execute:not able to load editContext manager.EditContextManager is null {ex.Message}", ex);
+                    }
+                    finally
+                    {
+                        _activeEditContext.DeviceUiHostViewModel.IsShowProgressView = false;
+                    }
+                }, null);
+            }
+            catch (Exception ex)
+            {
+                _Log.Error(string.Format("RevertCommand::Execute:EditContext's BeginRevert is failed \n {0}", ex.ToString()));
+                _activeEditContext.DeviceUiHostViewModel.IsShowProgressView = false;
+            }
+            _Log.Info("RevertCommand (-) Execute");
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+        }
+
+
+        /// <summary>
+        /// Removes both subscriptions so neither the manager nor the last context keeps this
+        /// command alive.
+        /// </summary>
+        private void Dispose(bool isDisposable)
+        {
+            if (isDisposable)
+            {
+                //dispose managed resources 
+                if (deviceUiHostViewModel != null)
+                {
+                    deviceUiHostViewModel.ActiveEditContextChanged -= ActiveEditContextChanged;
+                    deviceUiHostViewModel = null;
+
+                }
+
+                if (_activeEditContext != null)
+                {
+                    _activeEditContext.Changed -= EditContextChanged;
+                    _activeEditContext = null;
+                }
+            }
+
+        }
+    }
+}
