@@ -207,7 +207,7 @@ namespace PrideRen.Ui.ViewModel
                 Description = dtmInfo.Descriptor,
                 Vendor = _PackageInfo == null ? string.Empty : _PackageInfo.CatalogItem == null ? string.Empty : _PackageInfo.CatalogItem.ManufacturerName,
                 Version = _PackageInfo == null ? string.Empty : _PackageInfo.CatalogItem == null ? string.Empty : _PackageInfo.CatalogItem.Version,
-                LicenseType = _PackageInfo == null ? 0 : _PackageInfo.InstanceInfo == null ? 0 : (LicenseType)_PackageInfo.InstanceInfo.LicenseType
+                LicenseType = _PackageInfo == null ? 0 : _PackageInfo.InstanceInfo == null ? 0 : _PackageInfo.InstanceInfo.LicenseType
             };
 
             // Set the icon for the Device Identification header
