@@ -109,13 +109,12 @@ namespace PrideRen.Ui.ViewModel
             get => this._User;
 
             // The getter does not return the value set. A raw role such as "operator" becomes the
-            // Res_UserRole text, then " : {", then the Res_Operator text, then "}", with the
-            // braces kept as literal characters.
+            // Res_UserRole text, then " : ", then the Res_Operator text.
             set
             {
                 var conv = this.GetUserLevel(value);
 
-                this._User = this._Resources.GetString("Res_UserRole") + " : {" + conv + "}";
+                this._User = this._Resources.GetString("Res_UserRole") + " : " + conv;
                 this.OnPropertyChanged("User");
             }
         }
@@ -146,12 +145,11 @@ namespace PrideRen.Ui.ViewModel
         {
             get => _CommunicationInProgress;
 
-            // Values are dropped unless the field holds exactly "Connected". After
-            // UpdateCommunicationStatus replaces the field with resource text, this check compares
-            // against that text instead.
+            // Values are dropped unless the field holds the Res_Connected text, which
+            // UpdateCommunicationStatus stores there for "Connected".
             set
             {
-                if (_CommunicationStatus == "Connected")
+                if (_CommunicationStatus == this._Resources.GetString("Res_Connected"))
                 {
                     _CommunicationInProgress = value;
                     OnPropertyChanged("CommunicationInProgress");
@@ -448,7 +446,7 @@ namespace PrideRen.Ui.ViewModel
                     // For the unlocked state, both the icon and the text follow connectedOK,
                     // giving either the device pair or the database pair.
                     this.DatasourceState = (this._DtmInfo.StateMachine == DTMState.connectedOK) ? new BitmapImage(new Uri(@"pack://application:,,,/PrideRen.Ui;component/Resources/device.ico")) : new BitmapImage(new Uri(@"pack://application:,,,/PrideRen.Ui;component/Resources/database.ico"));
-                    this.DataSourceStatus = (this._DtmInfo.StateMachine == DTMState.connectedOK) ? "Device" : "Dataset";
+                    this.DataSourceStatus = (this._DtmInfo.StateMachine == DTMState.connectedOK) ? this._Resources.GetString("Res_Device") : this._Resources.GetString("Res_DataSet");
                 }
             }
             else

@@ -100,7 +100,7 @@ namespace PrideRen.Ui.ViewModel.Commands
                     }
                     catch (Exception ex)
                     {
-                        _Log.Exception("ApplyCommand::Execute:not able to load editContext manager.EditContextManager is null {ex.Message}", ex);
+                        _Log.Exception($"ApplyCommand::Execute:not able to load editContext manager.EditContextManager is null {ex.Message}", ex);
                     }
                     finally
                     {

@@ -98,7 +98,7 @@ namespace PrideRen.Ui.ViewModel.Commands
                     }
                     catch (Exception ex)
                     {
-                        _Log.Exception("RevertCommand::Execute:not able to load editContext manager.EditContextManager is null {ex.Message}", ex);
+                        _Log.Exception($"RevertCommand::Execute:not able to load editContext manager.EditContextManager is null {ex.Message}", ex);
                     }
                     finally
                     {
