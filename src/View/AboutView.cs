@@ -259,13 +259,13 @@ namespace PrideRen.Ui.View
                 DataContext = this;
 
                 string pkgPath = Path.Combine(_DtmInfo.AppDataPath, "Package");
-                // PNG is preferred over JPG. If neither exists, DeviceInfoIcon stays null and the
-                // image area shows nothing.
-                if (File.Exists(Path.Combine(pkgPath, packageInfo.CatalogItem.PackageId + "\\\\Resources\\\\Device.png")))
+                // PNG is preferred over JPG. If neither exists, or the package has no catalog
+                // item, DeviceInfoIcon stays null and the image area shows nothing.
+                if (packageInfo?.CatalogItem != null && File.Exists(Path.Combine(pkgPath, packageInfo.CatalogItem.PackageId + "\\\\Resources\\\\Device.png")))
                 {
                     DeviceInfoIcon = Path.Combine(pkgPath, packageInfo.CatalogItem.PackageId + "\\\\Resources\\\\Device.png");
                 }
-                else if (File.Exists(Path.Combine(pkgPath, packageInfo.CatalogItem.PackageId + "\\\\Resources\\\\Device.jpg")))
+                else if (packageInfo?.CatalogItem != null && File.Exists(Path.Combine(pkgPath, packageInfo.CatalogItem.PackageId + "\\\\Resources\\\\Device.jpg")))
                 {
                     DeviceInfoIcon = Path.Combine(pkgPath, packageInfo.CatalogItem.PackageId + "\\\\Resources\\\\Device.jpg");
                 }
@@ -374,7 +374,7 @@ namespace PrideRen.Ui.View
                 // example, AppDataPath "C:\Data" and id "X1" give
                 // "C:\Data\Package\X1\Resources\Device.ico".
                 string packagePath = Path.Combine(_DtmInfo.AppDataPath, "Package\\");
-                if (File.Exists(string.Format("{0}{1}\\Resources\\Device.ico", packagePath, packageInfo.CatalogItem.PackageId)))
+                if (packageInfo?.CatalogItem != null && File.Exists(string.Format("{0}{1}\\Resources\\Device.ico", packagePath, packageInfo.CatalogItem.PackageId)))
                 {
                     // The header icon is taken only from an .ico file, while the large image above
                     // uses .png or .jpg.
@@ -382,11 +382,11 @@ namespace PrideRen.Ui.View
                 }
                 // PNG is preferred over JPG. With neither present, ManufactureIcon keeps its
                 // default.
-                if (File.Exists(string.Format("{0}{1}\\Resources\\Manufacturer.png", packagePath, packageInfo.CatalogItem.PackageId)))
+                if (packageInfo?.CatalogItem != null && File.Exists(string.Format("{0}{1}\\Resources\\Manufacturer.png", packagePath, packageInfo.CatalogItem.PackageId)))
                 {
                     IdentificationHeader.ManufactureIcon = string.Format("{0}{1}\\Resources\\Manufacturer.png", packagePath, packageInfo.CatalogItem.PackageId);
                 }
-                else if (File.Exists(string.Format("{0}{1}\\Resources\\Manufacturer.jpg", packagePath, packageInfo.CatalogItem.PackageId)))
+                else if (packageInfo?.CatalogItem != null && File.Exists(string.Format("{0}{1}\\Resources\\Manufacturer.jpg", packagePath, packageInfo.CatalogItem.PackageId)))
                 {
                     IdentificationHeader.ManufactureIcon =  string.Format("{0}{1}\\Resources\\Manufacturer.jpg", packagePath, packageInfo.CatalogItem.PackageId);
                 }

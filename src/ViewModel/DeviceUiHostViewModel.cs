@@ -215,19 +215,20 @@ namespace PrideRen.Ui.ViewModel
             // _PackagePath ends with a separator because the @"Package\" argument keeps its
             // trailing backslash, so "{0}{1}" joins straight onto the package id. For example,
             // AppDataPath "C:\Data" and id "P1" give "C:\Data\Package\P1\Resources\Device.ico". If
-            // the file is absent, DeviceIcon keeps the value the header view model gives it.
-            if (File.Exists(string.Format("{0}{1}\\Resources\\Device.ico", _PackagePath, packageInfo.CatalogItem.PackageId)))
+            // the file or the catalog item is absent, DeviceIcon keeps the value the header view
+            // model gives it.
+            if (packageInfo?.CatalogItem != null && File.Exists(string.Format("{0}{1}\\Resources\\Device.ico", _PackagePath, packageInfo.CatalogItem.PackageId)))
             {
                 this.IdentificationHeader.DeviceIcon = string.Format("{0}{1}\\Resources\\Device.ico", _PackagePath, packageInfo.CatalogItem.PackageId);
             }
 
             // Set the manufacturer icon for the Device Identification header
-            if (File.Exists(string.Format("{0}{1}\\Resources\\Manufacturer.png", _PackagePath, packageInfo.CatalogItem.PackageId)))
+            if (packageInfo?.CatalogItem != null && File.Exists(string.Format("{0}{1}\\Resources\\Manufacturer.png", _PackagePath, packageInfo.CatalogItem.PackageId)))
             {
                 // A PNG is preferred over a JPG. If neither exists, ManufactureIcon is left unset.
                 this.IdentificationHeader.ManufactureIcon = string.Format("{0}{1}\\Resources\\Manufacturer.png", _PackagePath, packageInfo.CatalogItem.PackageId);
             }
-            else if (File.Exists(string.Format("{0}{1}\\Resources\\Manufacturer.jpg", _PackagePath, packageInfo.CatalogItem.PackageId)))
+            else if (packageInfo?.CatalogItem != null && File.Exists(string.Format("{0}{1}\\Resources\\Manufacturer.jpg", _PackagePath, packageInfo.CatalogItem.PackageId)))
             {
                 this.IdentificationHeader.ManufactureIcon = string.Format("{0}{1}\\Resources\\Manufacturer.jpg", _PackagePath, packageInfo.CatalogItem.PackageId);
             }

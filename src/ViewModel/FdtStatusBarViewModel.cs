@@ -247,6 +247,8 @@ namespace PrideRen.Ui.ViewModel
 
             if (_EditContextManager != null)
             {
+                // Removed first, so that a repeated refresh keeps a single subscription.
+                _EditContextManager.ActiveEditContextChanged -= ActiveEditContextChanged;
                 _EditContextManager.ActiveEditContextChanged += ActiveEditContextChanged;
             }
         }
@@ -615,6 +617,11 @@ namespace PrideRen.Ui.ViewModel
                 {
                     _EditContextManager.ActiveEditContextChanged -= ActiveEditContextChanged;
                     _EditContextManager = null;
+                }
+                if (_ActiveEditContext != null)
+                {
+                    _ActiveEditContext.Changed -= OnEditContextChanged;
+                    _ActiveEditContext = null;
                 }
 
                 CommStatusIcon = null;

@@ -90,13 +90,15 @@ namespace PrideRen.Ui.ViewModel.Commands
             // The progress view is switched off again either in the commit callback's finally or
             // in the outer catch when BeginCommit itself throws.
             _activeEditContext.DeviceUiHostViewModel.IsShowProgressView = true;
+            // The callback ends the commit on the context it began on, even if the active one changed.
+            EditContext editContext = _activeEditContext;
             try
             {
                 _activeEditContext.BeginCommit((asyncResult) =>
                 {
                     try
                     {
-                        _activeEditContext.EndCommit(asyncResult);
+                        editContext.EndCommit(asyncResult);
                     }
                     catch (Exception ex)
                     {
@@ -104,7 +106,7 @@ namespace PrideRen.Ui.ViewModel.Commands
                     }
                     finally
                     {
-                        _activeEditContext.DeviceUiHostViewModel.IsShowProgressView = false;
+                        editContext.DeviceUiHostViewModel.IsShowProgressView = false;
                     }
                 }, (object)null);
             }

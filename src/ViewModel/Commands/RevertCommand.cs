@@ -88,13 +88,15 @@ namespace PrideRen.Ui.ViewModel.Commands
             // The progress view is switched off again either in the revert callback's finally or
             // in the outer catch when BeginRevert throws.
             _activeEditContext.DeviceUiHostViewModel.IsShowProgressView = true;
+            // The callback ends the revert on the context it began on, even if the active one changed.
+            EditContext editContext = _activeEditContext;
             try
             {
                 _activeEditContext.BeginRevert((asyncResult) =>
                 {
                     try
                     {
-                        _activeEditContext.EndRevert(asyncResult);
+                        editContext.EndRevert(asyncResult);
                     }
                     catch (Exception ex)
                     {
@@ -102,7 +104,7 @@ namespace PrideRen.Ui.ViewModel.Commands
                     }
                     finally
                     {
-                        _activeEditContext.DeviceUiHostViewModel.IsShowProgressView = false;
+                        editContext.DeviceUiHostViewModel.IsShowProgressView = false;
                     }
                 }, null);
             }
