@@ -13,7 +13,7 @@ namespace PrideRen.Ui.ViewModel.Commands
     /// </summary>
     internal class RevertCommand : ICommand, IDisposable
     {
-        private EditContextManager deviceUiHostViewModel;
+        private EditContextManager editContextManager;
 
         private Dispatcher dispatcher;
 
@@ -21,12 +21,12 @@ namespace PrideRen.Ui.ViewModel.Commands
 
         private ILogger _Log;
 
-        public RevertCommand(Dispatcher dispatcher, EditContextManager deviceUiHostViewModel,ILogger _Log)
+        public RevertCommand(Dispatcher dispatcher, EditContextManager editContextManager,ILogger _Log)
         {
-            this.deviceUiHostViewModel = deviceUiHostViewModel;
+            this.editContextManager = editContextManager;
             // The manager must not be null. CanExecute stays false until it reports an active
             // context.
-            this.deviceUiHostViewModel.ActiveEditContextChanged += ActiveEditContextChanged;
+            this.editContextManager.ActiveEditContextChanged += ActiveEditContextChanged;
             this.dispatcher = dispatcher;
             this._Log = _Log;
         }
@@ -131,10 +131,10 @@ namespace PrideRen.Ui.ViewModel.Commands
             if (isDisposable)
             {
                 //dispose managed resources 
-                if (deviceUiHostViewModel != null)
+                if (editContextManager != null)
                 {
-                    deviceUiHostViewModel.ActiveEditContextChanged -= ActiveEditContextChanged;
-                    deviceUiHostViewModel = null;
+                    editContextManager.ActiveEditContextChanged -= ActiveEditContextChanged;
+                    editContextManager = null;
 
                 }
 
