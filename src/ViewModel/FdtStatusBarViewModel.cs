@@ -112,9 +112,7 @@ namespace PrideRen.Ui.ViewModel
             // Res_UserRole text, then " : ", then the Res_Operator text.
             set
             {
-                var conv = this.GetUserLevel(value);
-
-                this._User = this._Resources.GetString("Res_UserRole") + " : " + conv;
+                this._User = this._Resources.GetString("Res_UserRole") + " : " + this.GetUserLevel(value);
                 this.OnPropertyChanged("User");
             }
         }
@@ -320,72 +318,52 @@ namespace PrideRen.Ui.ViewModel
                 // it was passed in.
                 if (this.CommunicationStatus.Equals("Connected"))
                 {
-                    string resource = this._Resources.GetString("Res_Connected");
-                    status = resource;
-                    CommunicationStatus = resource;
+                    CommunicationStatus = this._Resources.GetString("Res_Connected");
                 }
 
                 if (this.CommunicationStatus.Equals("Disconnected"))
                 {
-                    string resource = this._Resources.GetString("Res_Disconnected");
-                    status = resource;
-                    this.CommunicationStatus = resource;
+                    this.CommunicationStatus = this._Resources.GetString("Res_Disconnected");
                 }
 
                 if (this.CommunicationStatus.Equals("Aborted"))
                 {
-                    string resource = this._Resources.GetString("Res_Aborted");
-                    status = resource;
-                    this.CommunicationStatus = resource;
+                    this.CommunicationStatus = this._Resources.GetString("Res_Aborted");
                 }
 
                 if (this.CommunicationStatus.Equals("Disturbed"))
                 {
-                    string resource = this._Resources.GetString("Res_Disturbed");
-                    status = resource;
-                    this.CommunicationStatus = resource;
+                    this.CommunicationStatus = this._Resources.GetString("Res_Disturbed");
                 }
 
                 if (this.CommunicationStatus.Equals("InvalidDevice"))
                 {
-                    string resource = this._Resources.GetString("Res_InvalidDevice");
-                    status = resource;
-                    this.CommunicationStatus = resource;
+                    this.CommunicationStatus = this._Resources.GetString("Res_InvalidDevice");
                 }
 
                 if (this.CommunicationStatus.Equals("NotConnected"))
                 {
-                    string resource = this._Resources.GetString("Res_NotConnected");
-                    status = resource;
-                    this.CommunicationStatus = resource;
+                    this.CommunicationStatus = this._Resources.GetString("Res_NotConnected");
                 }
 
                 if (this.CommunicationStatus.Equals("Standby"))
                 {
-                    string resource = this._Resources.GetString("Res_Standby");
-                    status = resource;
-                    this.CommunicationStatus = resource;
+                    this.CommunicationStatus = this._Resources.GetString("Res_Standby");
                 }
 
                 if (this.CommunicationStatus.Equals("Connecting"))
                 {
-                    string resource = this._Resources.GetString("Res_Connecting");
-                    status = resource;
-                    this.CommunicationStatus = resource;
+                    this.CommunicationStatus = this._Resources.GetString("Res_Connecting");
                 }
 
                 if (this.CommunicationStatus.Equals("Disconnecting"))
                 {
-                    string resource = this._Resources.GetString("Res_Disconnecting");
-                    status = resource;
-                    this.CommunicationStatus = resource;
+                    this.CommunicationStatus = this._Resources.GetString("Res_Disconnecting");
                 }
 
                 if (this.CommunicationStatus.Equals("Checking"))
                 {
-                    string resource = this._Resources.GetString("Res_Checking");
-                    status = resource;
-                    this.CommunicationStatus = resource;
+                    this.CommunicationStatus = this._Resources.GetString("Res_Checking");
                 }
             }
             else

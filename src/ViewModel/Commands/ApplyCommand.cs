@@ -108,7 +108,7 @@ namespace PrideRen.Ui.ViewModel.Commands
                     {
                         editContext.DeviceUiHostViewModel.IsShowProgressView = false;
                     }
-                }, (object)null);
+                }, null);
             }
             catch (Exception ex)
             {
