@@ -14,7 +14,6 @@ namespace PrideRen.Ui.View
     using uDTM.Common;
     using uDTM.Core2;
     using uDTMBase.Common;
-    using View = PrideRen.Ui.View;
 
     /// <summary>
     /// Defines the <see cref="AboutView" />
@@ -216,29 +215,29 @@ namespace PrideRen.Ui.View
             try
             {
                 // Use to import the theme ResourceDictionary directory to current view
-                string StoryTheme = string.Empty;
+                string themeFile = string.Empty;
 
                 // The Theme folder is looked up beside the plugin assembly, not in the process
                 // working directory.
-                string AssemblyCodeBase = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
+                string assemblyFolder = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 
               
                     // A Theme folder that holds files merges its first .xaml on top of the
                     // existing resources. A missing or empty folder clears the resources and loads
                     // the built-in StandardTheme.xaml. A folder with files but no .xaml leaves the
                     // resources unchanged.
-                    if (Directory.Exists(Path.Combine(AssemblyCodeBase, "Theme")))
+                    if (Directory.Exists(Path.Combine(assemblyFolder, "Theme")))
                     {
-                        string[] files = Directory.GetFiles(Path.Combine(AssemblyCodeBase, "Theme\\"));
+                        string[] files = Directory.GetFiles(Path.Combine(assemblyFolder, "Theme\\"));
                         if (files.Count() != 0)
                         {
                             // The extension test is ordinal and case-sensitive, so ".XAML" does
                             // not match. Directory.GetFiles gives no guaranteed order, so with
                             // several .xaml files the chosen one is not fixed.
-                            StoryTheme = files.Where(package => Path.GetExtension(package).Equals(".xaml")).FirstOrDefault();
-                            if (!string.IsNullOrEmpty(StoryTheme))
+                            themeFile = files.Where(file => Path.GetExtension(file).Equals(".xaml")).FirstOrDefault();
+                            if (!string.IsNullOrEmpty(themeFile))
                             {
-                                this.Resources.MergedDictionaries.Add(new ResourceDictionary() { Source = new Uri(StoryTheme, UriKind.Absolute) });
+                                this.Resources.MergedDictionaries.Add(new ResourceDictionary() { Source = new Uri(themeFile, UriKind.Absolute) });
                             }
                         }
                         else
@@ -290,39 +289,39 @@ namespace PrideRen.Ui.View
         {
             if (culture.Name == "en-US")
             {
-                return new System.Resources.ResourceManager("PrideRen.Ui.Resources.Strings.Resources-EN", typeof(View.AboutView).Assembly);
+                return new System.Resources.ResourceManager("PrideRen.Ui.Resources.Strings.Resources-EN", typeof(AboutView).Assembly);
             }
             else if (culture.Name == "ru-RU")
             {
-                return new System.Resources.ResourceManager("PrideRen.Ui.Resources.Strings.Resources-RU", typeof(View.AboutView).Assembly);
+                return new System.Resources.ResourceManager("PrideRen.Ui.Resources.Strings.Resources-RU", typeof(AboutView).Assembly);
             }
             else if (culture.Name == "zh-CN")
             {
-                return new System.Resources.ResourceManager("PrideRen.Ui.Resources.Strings.Resources-ZH", typeof(View.AboutView).Assembly);
+                return new System.Resources.ResourceManager("PrideRen.Ui.Resources.Strings.Resources-ZH", typeof(AboutView).Assembly);
             }
             else if (culture.Name == "fr-FR")
             {
-                return new System.Resources.ResourceManager("PrideRen.Ui.Resources.Strings.Resources-FR", typeof(View.AboutView).Assembly);
+                return new System.Resources.ResourceManager("PrideRen.Ui.Resources.Strings.Resources-FR", typeof(AboutView).Assembly);
             }
             else if (culture.Name == "de-DE")
             {
-                return new System.Resources.ResourceManager("PrideRen.Ui.Resources.Strings.Resources-DE", typeof(View.AboutView).Assembly);
+                return new System.Resources.ResourceManager("PrideRen.Ui.Resources.Strings.Resources-DE", typeof(AboutView).Assembly);
             }
             else if (culture.Name == "es-ES")
             {
-                return new System.Resources.ResourceManager("PrideRen.Ui.Resources.Strings.Resources-ES", typeof(View.AboutView).Assembly);
+                return new System.Resources.ResourceManager("PrideRen.Ui.Resources.Strings.Resources-ES", typeof(AboutView).Assembly);
             }
             else if (culture.Name == "it-IT")
             {
-                return new System.Resources.ResourceManager("PrideRen.Ui.Resources.Strings.Resources-IT", typeof(View.AboutView).Assembly);
+                return new System.Resources.ResourceManager("PrideRen.Ui.Resources.Strings.Resources-IT", typeof(AboutView).Assembly);
             }
             else if (culture.Name == "ja-JP")
             {
-                return new System.Resources.ResourceManager("PrideRen.Ui.Resources.Strings.Resources-JA", typeof(View.AboutView).Assembly);
+                return new System.Resources.ResourceManager("PrideRen.Ui.Resources.Strings.Resources-JA", typeof(AboutView).Assembly);
             }
             else
             {
-                return new System.Resources.ResourceManager("PrideRen.Ui.Resources.Strings.Resources-EN", typeof(View.AboutView).Assembly);
+                return new System.Resources.ResourceManager("PrideRen.Ui.Resources.Strings.Resources-EN", typeof(AboutView).Assembly);
             }
 
         }
