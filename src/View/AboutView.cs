@@ -268,7 +268,7 @@ namespace PrideRen.Ui.View
                 {
                     DeviceInfoIcon = Path.Combine(pkgPath, packageInfo.CatalogItem.PackageId + "\\\\Resources\\\\Device.jpg");
                 }
-                // Named elements such as txt_Vendor are null until this runs, so
+                // Named elements such as txt_DtmVendor are null until this runs, so
                 // OnLoadDeviceDetail must come after it.
                 this.InitializeComponent();
 
@@ -326,26 +326,25 @@ namespace PrideRen.Ui.View
 
         }
         /// <summary>
-        /// Labels and values are paired by grid row in the XAML, not by name. The DTM group shows
+        /// Labels (txt_) and values (tb_) are paired by grid row in the XAML. The DTM group shows
         /// tb_DtmVendorName, tb_DtmVersion, tb_DtmDate and tb_FdtVersion. The device group shows
-        /// tb_DeviceName, tb_Vendor, tb_DeviceVersion and tb_Date. tb_Version is a label, not a
-        /// value.
+        /// tb_DeviceName, tb_Vendor, tb_DeviceVersion and tb_Date.
         /// </summary>
         private void OnLoadDeviceDetail(uDTMBase.Common.DtmInfo dtmInfo, uFdiDtm.Common.PackageInfo packageInfo)
         {
             grp_DTMInformation.Header = _Resources.GetString("Res_DTM_Information");          
-            txt_Vendor.Text = _Resources.GetString("Res_Vendor");
+            txt_DtmVendor.Text = _Resources.GetString("Res_Vendor");
             txt_DtmVersion.Text = _Resources.GetString("Res_DTM_Version");
-            txt_Date.Text = _Resources.GetString("Res_Date");
+            txt_DtmDate.Text = _Resources.GetString("Res_Date");
             txt_FDTVersion.Text = _Resources.GetString("Res_FDT_Version");
 
 
             grp_DeviceInformation.Header = _Resources.GetString("Res_Device_Information");
             txt_DeviceName.Text = _Resources.GetString("Res_Device_Name");
 
-            tb_Version.Text = _Resources.GetString("Res_Version");
-            txt_DtmVendor.Text = _Resources.GetString("Res_Vendor");
-            txt_DtmDate.Text = _Resources.GetString("Res_Date");
+            txt_Version.Text = _Resources.GetString("Res_Version");
+            txt_Vendor.Text = _Resources.GetString("Res_Vendor");
+            txt_Date.Text = _Resources.GetString("Res_Date");
 
 
             // GetString returns null for a missing key, which shows as blank text rather than an
